@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class Utilities
+{
+    public static bool IsInternetAvailable()
+    {
+        return Application.internetReachability != NetworkReachability.NotReachable;
+    }
+}
