@@ -39,3 +39,41 @@ public class LevelSelectTests : SceneTest
         Assert.Equal("btn_click", LastSound());
     }
 }
+
+public class OpenLevelTests : SceneTest
+{
+    static (Sprite sprite, string number, bool star) Button(int level)
+    {
+        Transform button = GameObject.Find("Level" + level).transform;
+        return (button.GetComponent<Image>().sprite, button.GetChild(1).GetComponent<Text>().text, button.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PassedOpenAndLockedLevelsShowAndOnlyOpenOnesLoad()
+    {
+        PlayerPrefs.SetInt("Level0", 1);
+        Scenes.Open("StartScene");
+        Find<StartSceneController>().OnStartButtonController();
+        Host.Step();
+
+        Assert.Equal(("level_open", "1", true), (Button(0).sprite.name, Button(0).number, Button(0).star));
+        Assert.Equal(("level_open", "2", false), (Button(1).sprite.name, Button(1).number, Button(1).star));
+        Assert.Equal(("level_lock", "", false), (Button(2).sprite.name, Button(2).number, Button(2).star));
+
+        GameObject.Find("Level2").GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
+        Assert.Equal("StartScene", SceneManager.GetActiveScene().name);
+        GameObject.Find("Level1").GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
+        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void LevelZeroIsOpenFromTheStart()
+    {
+        Scenes.Open("StartScene");
+        Find<StartSceneController>().OnStartButtonController();
+        Host.Step();
+        Assert.Equal(("level_open", "1"), (Button(0).sprite.name, Button(0).number));
+        GameObject.Find("Level0").GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
+        Assert.Equal("Level0", SceneManager.GetActiveScene().name);
+    }
+}

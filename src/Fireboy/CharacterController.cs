@@ -183,7 +183,7 @@ namespace Fireboy
 
             if (y > 0)
             {
-                Jump(y);
+                Jump(x);
             }
 
         }
