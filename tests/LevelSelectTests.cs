@@ -48,32 +48,32 @@ public class OpenLevelTests : SceneTest
         return (button.GetComponent<Image>().sprite, button.GetChild(1).GetComponent<Text>().text, button.GetChild(0).gameObject.activeSelf);
     }
 
-    [Fact]
-    public void PassedOpenAndLockedLevelsShowAndOnlyOpenOnesLoad()
+    static void Click(int level) => GameObject.Find("Level" + level).GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
+
+    static void OpenLevelSelect()
     {
-        PlayerPrefs.SetInt("Level0", 1);
         Scenes.Open("StartScene");
         Find<StartSceneController>().OnStartButtonController();
         Host.Step();
-
-        Assert.Equal(("level_open", "1", true), (Button(0).sprite.name, Button(0).number, Button(0).star));
-        Assert.Equal(("level_open", "2", false), (Button(1).sprite.name, Button(1).number, Button(1).star));
-        Assert.Equal(("level_lock", "", false), (Button(2).sprite.name, Button(2).number, Button(2).star));
-
-        GameObject.Find("Level2").GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
-        Assert.Equal("StartScene", SceneManager.GetActiveScene().name);
-        GameObject.Find("Level1").GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
-        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
-    public void LevelZeroIsOpenFromTheStart()
+    public void PassedOpenAndLockedLevelsShowAndOnlyOpenOnesLoad()
     {
-        Scenes.Open("StartScene");
-        Find<StartSceneController>().OnStartButtonController();
-        Host.Step();
-        Assert.Equal(("level_open", "1"), (Button(0).sprite.name, Button(0).number));
-        GameObject.Find("Level0").GetComponent<LevelButtonController>().OnPointerClick(new PointerEventData());
+        OpenLevelSelect();
+        Assert.Equal(("level_open", "1", false), (Button(0).sprite.name, Button(0).number, Button(0).star));
+        Assert.Equal(("level_lock", "", false), (Button(1).sprite.name, Button(1).number, Button(1).star));
+        Click(1);
+        Assert.Equal("StartScene", SceneManager.GetActiveScene().name);
+        Click(0);
         Assert.Equal("Level0", SceneManager.GetActiveScene().name);
+
+        PlayerPrefs.SetInt("Level0", 1);
+        OpenLevelSelect();
+        Assert.Equal(("level_open", "1", true), (Button(0).sprite.name, Button(0).number, Button(0).star));
+        Assert.Equal(("level_open", "2", false), (Button(1).sprite.name, Button(1).number, Button(1).star));
+        Assert.Equal(("level_lock", "", false), (Button(2).sprite.name, Button(2).number, Button(2).star));
+        Click(1);
+        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
     }
 }

@@ -70,7 +70,8 @@ namespace UnityEngine
         /// <summary>Active objects only; the array's element type is the asked type.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
-            Component[] found = Host.Scene().SelectMany(go => go.components).Where(type.IsInstanceOfType).ToArray();
+            // A copy of each list: Firebase's tasks look objects up from another thread.
+            Component[] found = Host.Scene().SelectMany(go => go.components.ToArray()).Where(type.IsInstanceOfType).ToArray();
             Array result = Array.CreateInstance(type, found.Length);
             Array.Copy(found, result, found.Length);
             return (Object[])result;
