@@ -88,13 +88,13 @@ public static class Program
         InputManager.Instance.OnArrowPress(1);
         Host.Step(5);
         ShowPlay("Right arrow held");
+        InputManager.Instance.OnArrowExit(1);
+        Host.Step();
+        ShowPlay("Released");
         InputManager.Instance.OnJumpButtonPress();
         Host.Step();
         ShowPlay("Jump pressed");
         InputManager.Instance.OnJumpButtonExit();
-        InputManager.Instance.OnArrowExit(1);
-        Host.Step();
-        ShowPlay("Released");
         SwitchButtonController.Instance.OnSwitchButtonController();
         Host.Step();
         ShowPlay("Switched");
