@@ -13,15 +13,12 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Program
 {
-    static string Page() => Enumerable.Range(0, UIManager.Instance.transform.childCount)
-        .Select(UIManager.Instance.transform.GetChild).First(page => page.gameObject.activeSelf).name;
-
     static CharacterController Played() => Object.FindObjectsOfType(typeof(CharacterController)).Cast<CharacterController>()
         .First(character => character.transform.GetChild(0).gameObject.activeSelf);
 
     static void ShowLevelSelect()
     {
-        Console.WriteLine("Page: " + Page() + ", music: " + GameObject.Find("Music").GetComponent<AudioSource>().clip.name);
+        Console.WriteLine("Page: " + Scenes.ShownPage() + ", music: " + GameObject.Find("Music").GetComponent<AudioSource>().clip.name);
         foreach (string button in new[] { "PreviousButton", "NextButton" })
         {
             Console.WriteLine("  " + button + (GameObject.Find(button) != null ? " shown" : " hidden"));
@@ -44,7 +41,7 @@ public static class Program
 
     static void ShowLevel()
     {
-        Console.WriteLine("Page: " + Page() + ", label: " + (GameObject.Find("LevelDisplay") != null ? "'" + GameObject.Find("LevelDisplay").GetComponent<Text>().text + "'" : "gone")
+        Console.WriteLine("Page: " + Scenes.ShownPage() + ", label: " + (GameObject.Find("LevelDisplay") != null ? "'" + GameObject.Find("LevelDisplay").GetComponent<Text>().text + "'" : "gone")
             + ", gems left: male " + GameController.Instance.MaleDiamond + ", female " + GameController.Instance.FemaleDiamond
             + ", gates: male " + (GameObject.Find("MaleGate").GetComponent<Animator>().GetBool("isOpen") ? "open" : "closed")
             + ", female " + (GameObject.Find("FemaleGate").GetComponent<Animator>().GetBool("isOpen") ? "open" : "closed")
@@ -73,7 +70,7 @@ public static class Program
             Host.Step();
         }
         Console.WriteLine("Remote Config: timeBetweenTwoAds = " + AdAssistant.Instance.timeBetweenTwoAds);
-        Console.WriteLine("Page: " + Page());
+        Console.WriteLine("Page: " + Scenes.ShownPage());
 
         Console.WriteLine("-- Start pressed");
         ((StartSceneController)Object.FindObjectOfType(typeof(StartSceneController))).OnStartButtonController();

@@ -32,6 +32,10 @@ public static class Scenes
         return child;
     }
 
+    /// <summary>The page that the scene's UIManager shows.</summary>
+    public static string ShownPage() => Enumerable.Range(0, UIManager.Instance.transform.childCount)
+        .Select(UIManager.Instance.transform.GetChild).Single(page => page.gameObject.activeSelf).name;
+
     static Sprite Art(string name) => new Sprite { name = name };
 
     static void BuildCommon()

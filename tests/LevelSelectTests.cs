@@ -23,7 +23,7 @@ public class LevelSelectTests : SceneTest
         Assert.Equal("Background_music", music.clip.name);
 
         controller.OnStartButtonController();
-        Assert.Equal("LevelPage", ShownPage());
+        Assert.Equal("LevelPage", Scenes.ShownPage());
         Assert.Equal(new[] { true, false, false, false }, ShownGridPages());
         Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(10, GameObject.Find("Grid").transform.GetChild(i).childCount));
         Assert.Null(GameObject.Find("PreviousButton"));

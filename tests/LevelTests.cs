@@ -50,9 +50,9 @@ public class LevelTests : SceneTest
         Assert.Null(GameObject.Find("LevelDisplay"));
 
         Canvas().OnPauseBtnPress();
-        Assert.Equal((0f, "PausePage"), (Time.timeScale, ShownPage()));
+        Assert.Equal((0f, "PausePage"), (Time.timeScale, Scenes.ShownPage()));
         Canvas().OnResumeBtnPress();
-        Assert.Equal((1f, "GameControlPage"), (Time.timeScale, ShownPage()));
+        Assert.Equal((1f, "GameControlPage"), (Time.timeScale, Scenes.ShownPage()));
 
         Canvas().OnNextLevelBtnPressed();
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
@@ -193,7 +193,7 @@ public class LevelTests : SceneTest
 
         male.SendMessage("OnWinFinish");
         Console.SetOut(console);
-        Assert.Equal((0f, "VictoryPage", GameState.Win), (Time.timeScale, ShownPage(), GameController.Instance.State));
+        Assert.Equal((0f, "VictoryPage", GameState.Win), (Time.timeScale, Scenes.ShownPage(), GameController.Instance.State));
         Assert.Contains("LevelCompleted (Level = 1)", log.ToString());
     }
 
@@ -238,12 +238,12 @@ public class LevelTests : SceneTest
         Scenes.Touch(male, trap);
         Assert.Equal((GameState.Wait, CharacterState.Dead, "dead"), (GameController.Instance.State, State(male), LastSound()));
         male.SendMessage("OnDeathFinish");
-        Assert.Equal((0f, "AwardPage"), (Time.timeScale, ShownPage()));
+        Assert.Equal((0f, "AwardPage"), (Time.timeScale, Scenes.ShownPage()));
 
         Canvas().OnYesBtnClicked();
         Assert.Equal("Revived !", GameObject.Find("Message").GetComponent<Text>().text);
         DialogMessage.Instance.OnCloseBtnClicked();
-        Assert.Equal((1f, "GameControlPage", GameState.Playing), (Time.timeScale, ShownPage(), GameController.Instance.State));
+        Assert.Equal((1f, "GameControlPage", GameState.Playing), (Time.timeScale, Scenes.ShownPage(), GameController.Instance.State));
         Assert.Equal((new Vector3(-4, 0.5f, 0), CharacterState.Idle), (male.transform.position, State(male)));
         Assert.Null(GameObject.Find("DialogBox"));
     }
@@ -267,6 +267,6 @@ public class LevelTests : SceneTest
             Assert.Equal(message, GameObject.Find("Message").GetComponent<Text>().text);
             DialogMessage.Instance.OnCloseBtnClicked();
         }
-        Assert.Equal((GameState.Wait, "GameOverPage"), (GameController.Instance.State, ShownPage()));
+        Assert.Equal((GameState.Wait, "GameOverPage"), (GameController.Instance.State, Scenes.ShownPage()));
     }
 }

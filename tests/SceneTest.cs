@@ -16,8 +16,5 @@ public abstract class SceneTest
 
     protected static T Find<T>() where T : Object => (T)Object.FindObjectOfType(typeof(T));
 
-    protected static string ShownPage() => Enumerable.Range(0, UIManager.Instance.transform.childCount)
-        .Select(UIManager.Instance.transform.GetChild).Single(page => page.gameObject.activeSelf).name;
-
     protected static string LastSound() => GameObject.Find("Sounds").GetComponent<AudioSource>().played.LastOrDefault()?.name;
 }
