@@ -63,7 +63,7 @@ public static class Program
     {
         Scenes.Open("StartScene");
         Host.Step();
-        // Remote Config answers from another thread, as Firebase's tasks do.
+        // Remote Config fetches on another thread and answers on the main thread in a frame.
         for (int wait = 0; wait < 100 && AdAssistant.Instance.timeBetweenTwoAds == 0; wait++)
         {
             Thread.Sleep(20);

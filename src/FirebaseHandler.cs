@@ -71,7 +71,7 @@ public class FirebaseHandler : SingletonMonoBehaviour<FirebaseHandler>
         // A zero cache expiration asks for fresh values on every call; the backend may throttle
         // this, which the Throttled case logs.
         Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        return fetchTask.ContinueWith(FetchComplete);
+        return fetchTask.ContinueWithOnMainThread(FetchComplete);
     }
 
     void FetchComplete(Task fetchTask)

@@ -96,8 +96,10 @@ public class MirrorController : MonoBehaviour
                     }
                     else
                     {
-                        // Target changed: tear down the old child's chain, then start a fresh
-                        // chain on the new target with the same material and color.
+                        // Target changed: move the line's end to the new hit, tear down the old
+                        // child's chain, then start a fresh chain on the new target with the same
+                        // material and color.
+                        lights[i].line.SetPositions(new Vector3[] { startPos, hit.point });
                         MirrorController mirc = lights[i].child.GetComponent<MirrorController>();
                         KeyLightController keyl = lights[i].child.GetComponent<KeyLightController>();
                         if (mirc != null)

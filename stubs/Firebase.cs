@@ -1,5 +1,6 @@
 // Stand-in for the Firebase SDK. FirebaseApp answers that its dependencies are available;
-// Analytics writes each event to the log. Remote Config is a server, so this is a small working
+// Analytics writes each event to the log; ContinueWithOnMainThread hands the continuation to the
+// engine's main thread. Remote Config is a server, so this is a small working
 // replacement: FetchAsync reads the published values from the key=value file that the environment
 // variable REMOTE_CONFIG_FILE names.
 using System;
@@ -24,9 +25,26 @@ namespace Firebase
 
 namespace Firebase.Extensions
 {
-    /// <summary>Exists only for the scripts' using.</summary>
     public static class TaskExtension
     {
+        /// <summary>Once the task is done, runs the continuation on Unity's main thread in the next frame.</summary>
+        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
+        {
+            var done = new TaskCompletionSource<bool>();
+            task.ContinueWith(finished => UnityEngine.Host.OnMainThread(() =>
+            {
+                try
+                {
+                    continuation(finished);
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            }));
+            return done.Task;
+        }
     }
 }
 

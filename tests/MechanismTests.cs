@@ -168,6 +168,13 @@ public class MechanismTests : SceneTest
         Assert.Equal(4.5f, line.GetPosition(1).y, 3);
         Assert.Equal(new Vector3(10, 3, 0), lift.transform.position);
 
+        GameObject wall = Box("Wall", 5, 2.5f, MirrorLayer);
+        Host.Step();
+        Assert.Equal("Wall", mirror.lights[0].child.name);
+        Assert.Equal(2f, line.GetPosition(1).y, 3);
+        Object.Destroy(wall);
+        Host.Step();
+
         lever.transform.rotation = Quaternion.Euler(0, 0, -10);
         Host.Step(40);
         Assert.Empty(mirror.lights);

@@ -43,8 +43,8 @@ public class RemoteSettingsTests : SceneTest, IDisposable
         File.WriteAllText(values, "timeBetweenTwoAds=45\nunlisted=3\n");
         Environment.SetEnvironmentVariable(FirebaseRemoteConfig.ValuesFileVariable, values);
         Scenes.Open("StartScene");
-        // Firebase answers on another thread.
-        Assert.True(SpinWait.SpinUntil(() => Cached().Count > 0, 5000));
+        // Firebase fetches on another thread and answers in a frame.
+        Assert.True(SpinWait.SpinUntil(() => { Host.Step(); return Cached().Count > 0; }, 5000));
         Assert.Equal(45f, AdAssistant.Instance.timeBetweenTwoAds);
         Assert.Equal(("timeBetweenTwoAds", 45.0), (Cached().Single().key, Cached().Single().value));
     }

@@ -3,6 +3,7 @@
 // OnDisable). Nothing is rendered. Host lets a program play the part of Unity's player.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -70,7 +71,6 @@ namespace UnityEngine
         /// <summary>Active objects only; the array's element type is the asked type.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
-            // A copy of each list: Firebase's tasks look objects up from another thread.
             Component[] found = Host.Scene().SelectMany(go => go.components.ToArray()).Where(type.IsInstanceOfType).ToArray();
             Array result = Array.CreateInstance(type, found.Length);
             Array.Copy(found, result, found.Length);
@@ -233,6 +233,9 @@ namespace UnityEngine
     public static class Host
     {
         static int deferring;
+        /// <summary>The thread that plays the player's part is Unity's main thread.</summary>
+        static Thread mainThread;
+        static readonly ConcurrentQueue<Action> mainThreadWork = new ConcurrentQueue<Action>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -240,6 +243,7 @@ namespace UnityEngine
         /// <summary>Objects built here get Awake and OnEnable once all of them exist, as in a scene load.</summary>
         public static void Build(Action build)
         {
+            mainThread = Thread.CurrentThread;
             deferring++;
             try { build(); }
             finally { deferring--; }
@@ -268,11 +272,13 @@ namespace UnityEngine
             throw new MissingFieldException(component.GetType().Name, field);
         }
 
-        /// <summary>One frame: Start where due, FixedUpdate (not while time stands still), Update, coroutines.</summary>
+        /// <summary>One frame: work handed to the main thread, Start where due, FixedUpdate (not while time stands still), Update, coroutines.</summary>
         public static void Step(int frames = 1)
         {
+            mainThread = Thread.CurrentThread;
             for (int frame = 0; frame < frames; frame++)
             {
+                while (mainThreadWork.TryDequeue(out Action work)) work();
                 foreach (MonoBehaviour behaviour in Live())
                 {
                     if (behaviour.live && !behaviour.started)
@@ -293,9 +299,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Drops every object without callbacks, and sets time running again.</summary>
+        /// <summary>Drops every object without callbacks and the work waiting for the main thread, and sets time running again.</summary>
         public static void Clear()
         {
+            mainThread = Thread.CurrentThread;
+            mainThreadWork.Clear();
             lock (GameObject.all)
             {
                 foreach (GameObject gameObject in GameObject.all)
@@ -309,8 +317,13 @@ namespace UnityEngine
             Time.timeScale = 1;
         }
 
+        /// <summary>Runs the work on the main thread in the next frame.</summary>
+        internal static void OnMainThread(Action work) => mainThreadWork.Enqueue(work);
+
+        /// <summary>Every lookup goes through here and, as in Unity, only the main thread may make one.</summary>
         internal static GameObject[] Scene()
         {
+            if (Thread.CurrentThread != mainThread) throw new InvalidOperationException("Objects can only be looked up from the main thread.");
             lock (GameObject.all) return GameObject.all.Where(go => go.activeInHierarchy && !go.IsPrefab).ToArray();
         }
 
