@@ -30,13 +30,13 @@ namespace Firebase.Extensions
         /// <summary>Once the task is done, runs the continuation on Unity's main thread in the next frame.</summary>
         public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
         {
-            var done = new TaskCompletionSource<bool>();
+            var done = new TaskCompletionSource();
             task.ContinueWith(finished => UnityEngine.Host.OnMainThread(() =>
             {
                 try
                 {
                     continuation(finished);
-                    done.SetResult(true);
+                    done.SetResult();
                 }
                 catch (Exception e)
                 {

@@ -14,7 +14,7 @@ namespace UnityEngine
     public class Object
     {
         static int lastId;
-        readonly int id = Interlocked.Increment(ref lastId);
+        readonly int id = ++lastId;
         string objectName;
         internal bool destroyed;
 
@@ -57,7 +57,7 @@ namespace UnityEngine
                 foreach (Component component in gameObject.components.ToArray()) Destroy(component);
                 gameObject.transform.parentTransform?.children.Remove(gameObject.transform);
                 gameObject.destroyed = true;
-                lock (GameObject.all) GameObject.all.Remove(gameObject);
+                GameObject.all.Remove(gameObject);
                 return;
             }
             obj.destroyed = true;
@@ -71,7 +71,7 @@ namespace UnityEngine
         /// <summary>Active objects only; the array's element type is the asked type.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
-            Component[] found = Host.Scene().SelectMany(go => go.components.ToArray()).Where(type.IsInstanceOfType).ToArray();
+            Component[] found = Host.Scene().SelectMany(go => go.components).Where(type.IsInstanceOfType).ToArray();
             Array result = Array.CreateInstance(type, found.Length);
             Array.Copy(found, result, found.Length);
             return (Object[])result;
@@ -92,7 +92,7 @@ namespace UnityEngine
         {
             this.name = name;
             transform = (Transform)Attach(new Transform());
-            lock (all) all.Add(this);
+            all.Add(this);
         }
 
         public bool activeSelf => active;
@@ -304,15 +304,12 @@ namespace UnityEngine
         {
             mainThread = Thread.CurrentThread;
             mainThreadWork.Clear();
-            lock (GameObject.all)
+            foreach (GameObject gameObject in GameObject.all)
             {
-                foreach (GameObject gameObject in GameObject.all)
-                {
-                    gameObject.destroyed = true;
-                    gameObject.components.ForEach(component => component.destroyed = true);
-                }
-                GameObject.all.Clear();
+                gameObject.destroyed = true;
+                gameObject.components.ForEach(component => component.destroyed = true);
             }
+            GameObject.all.Clear();
             routines.Clear();
             Time.timeScale = 1;
         }
@@ -324,7 +321,7 @@ namespace UnityEngine
         internal static GameObject[] Scene()
         {
             if (Thread.CurrentThread != mainThread) throw new InvalidOperationException("Objects can only be looked up from the main thread.");
-            lock (GameObject.all) return GameObject.all.Where(go => go.activeInHierarchy && !go.IsPrefab).ToArray();
+            return GameObject.all.Where(go => go.activeInHierarchy && !go.IsPrefab).ToArray();
         }
 
         static MonoBehaviour[] Live() => Scene().SelectMany(go => go.components.OfType<MonoBehaviour>()).Where(b => b.live).ToArray();
@@ -352,9 +349,7 @@ namespace UnityEngine
         internal static void Sync()
         {
             if (deferring > 0) return;
-            GameObject[] gameObjects;
-            lock (GameObject.all) gameObjects = GameObject.all.ToArray();
-            foreach (GameObject gameObject in gameObjects)
+            foreach (GameObject gameObject in GameObject.all.ToArray())
             {
                 foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().ToArray()) behaviour.Sync();
             }

@@ -107,9 +107,7 @@ namespace UnityEngine.SceneManagement
         {
             int buildIndex = Array.IndexOf(buildScenes, sceneName);
             if (buildIndex < 0) throw new ArgumentException("Scene '" + sceneName + "' is not in the build settings");
-            GameObject[] gameObjects;
-            lock (GameObject.all) gameObjects = GameObject.all.ToArray();
-            foreach (GameObject root in gameObjects)
+            foreach (GameObject root in GameObject.all.ToArray())
             {
                 if (root.transform.parent == null) Object.Destroy(root);
             }
