@@ -60,9 +60,9 @@ public class SourceOfLightController : MonoBehaviour
                 RemoveIllumination();
                 // The child beam starts one fifteenth of a unit along the reflection so its
                 // raycast does not hit the same surface again.
-                AddIllumination(newIlluminatedObj, hit.point + (Vector2) ((Vector2) reflectDir.normalized) / 15f, reflectDir);
+                AddIllumination(newIlluminatedObj, hit.point + reflectDir.normalized / 15f, reflectDir);
             } else {
-                UpdateIllumination(newIlluminatedObj, hit.point + (Vector2)((Vector2)reflectDir.normalized) / 15f, reflectDir);
+                UpdateIllumination(newIlluminatedObj, hit.point + reflectDir.normalized / 15f, reflectDir);
             }
         } else {
             RemoveIllumination();

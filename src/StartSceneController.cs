@@ -32,8 +32,8 @@ public class StartSceneController : MonoBehaviour
     {
         // Hiding the arrows at each end is the only thing that keeps currentIndexPage within 0 to
         // pageCount - 1. OnArrowButtonClick does not clamp.
-        previousButton.SetActive(!(currentIndexPage == 0));
-        nextButton.SetActive(!(currentIndexPage == pageCount - 1));
+        previousButton.SetActive(currentIndexPage != 0);
+        nextButton.SetActive(currentIndexPage != pageCount - 1);
         for (int i = 0; i < pageCount; ++i)
             pages[i].SetActive(false);
         pages[currentIndexPage].SetActive(true);
