@@ -79,19 +79,19 @@ public class RopeElevator : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        Rigidbody2D rigi = collision.gameObject.GetComponent<Rigidbody2D>();
+        Rigidbody2D collidingBody = collision.gameObject.GetComponent<Rigidbody2D>();
 
-        if (rigi != null) {
-            sumWeight += rigi.mass;
+        if (collidingBody != null) {
+            sumWeight += collidingBody.mass;
         }
     }
 
     private void OnCollisionExit2D(Collision2D collision)
     {
-        Rigidbody2D rigi = collision.gameObject.GetComponent<Rigidbody2D>();
+        Rigidbody2D collidingBody = collision.gameObject.GetComponent<Rigidbody2D>();
 
-        if (rigi != null) {
-            sumWeight -= rigi.mass;
+        if (collidingBody != null) {
+            sumWeight -= collidingBody.mass;
         }
     }
 
@@ -125,11 +125,11 @@ public class RopeElevator : MonoBehaviour
         float endX = bounds.max.x - skinWidth * 2;
 
         float rayCountMax = 100f;
-        float skin = (endX - startX) / (rayCountMax - 1);
+        float raySpacing = (endX - startX) / (rayCountMax - 1);
         bool blocked = false;
 
         for (int i = 0; i < rayCountMax; i++) {
-            Vector2 rayOrigin = new Vector2(bounds.min.x + skinWidth* 2 + i * skin, yPos);
+            Vector2 rayOrigin = new Vector2(startX + i * raySpacing, yPos);
             RaycastHit2D hit = Physics2D.Raycast(rayOrigin, dir, skinWidth, collisionMask);
             if (hit) {
                 string tag = hit.collider.gameObject.tag;
