@@ -33,10 +33,10 @@ public class FirebaseHandler : SingletonMonoBehaviour<FirebaseHandler>
         {
             // The cached list replaces the inspector list only when it is non-empty, so an empty
             // cache keeps the serialized defaults.
-            List<DataFromFirebase> linkCode = FileHandler.GetData(FileHandler.linkData);
-            if (linkCode.Count > 0)
+            List<DataFromFirebase> cachedParameters = FileHandler.GetData(FileHandler.linkData);
+            if (cachedParameters.Count > 0)
             {
-                configParameters = linkCode;
+                configParameters = cachedParameters;
             }
             // The offline path never initializes Firebase, so isFirebaseInitialized stays false
             // for this run.

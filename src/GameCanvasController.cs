@@ -27,13 +27,13 @@ public class GameCanvasController : MonoBehaviour
             nextLevelBtn.SetActive(false);
         }
         // Init text level
-        // Get next level number
+        // Get the level number
         string levelNumber = SceneManager.GetActiveScene().name.Substring(5);
         // Scene names are "Level" plus a zero-based number, and the label is one-based. For
         // example, "Level0" shows "Level 1". int.Parse throws if the name does not follow this
         // pattern.
-        int nextLevel = int.Parse(levelNumber) + 1;
-        levelDisplay.text = "Level " + nextLevel;
+        int displayedLevel = int.Parse(levelNumber) + 1;
+        levelDisplay.text = "Level " + displayedLevel;
         StartCoroutine(IELevelDisplayDisappear());
     }
 
@@ -43,12 +43,12 @@ public class GameCanvasController : MonoBehaviour
         // holds for 1.5 s and then fades over 0.5 s.
         yield return new WaitForSeconds(1.5f);
         float sumTime = 0;
-        float stableTime = .5f;
-        while (sumTime < stableTime)
+        float fadeTime = .5f;
+        while (sumTime < fadeTime)
         {
             sumTime += Time.deltaTime;
             // On the last frame the ratio can pass 1; Color.Lerp clamps it.
-            levelDisplay.color = Color.Lerp(Color.white, Color.clear, sumTime / stableTime);
+            levelDisplay.color = Color.Lerp(Color.white, Color.clear, sumTime / fadeTime);
             yield return null;
         }
         levelDisplay.gameObject.SetActive(false);

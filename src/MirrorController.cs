@@ -110,16 +110,16 @@ public class MirrorController : MonoBehaviour
                         {
                             keyl.SetBeAchieve(false, lights[i].lineRenderColor);
                         }
-                        MirrorController mirc1 = hit.collider.gameObject.GetComponent<MirrorController>();
-                        KeyLightController keyl1 = hit.collider.gameObject.GetComponent<KeyLightController>();
-                        if (mirc1 != null)
+                        MirrorController newMirc = hit.collider.gameObject.GetComponent<MirrorController>();
+                        KeyLightController newKeyl = hit.collider.gameObject.GetComponent<KeyLightController>();
+                        if (newMirc != null)
                         {
                             Vector2 refDir = Vector2.Reflect(dir, hit.normal);
-                            mirc1.AddParent(gameObject, hit.point + ((Vector2)Vector3.Normalize(refDir)) / 15, refDir, lights[i].line.material, lights[i].lineRenderColor);
+                            newMirc.AddParent(gameObject, hit.point + ((Vector2)Vector3.Normalize(refDir)) / 15, refDir, lights[i].line.material, lights[i].lineRenderColor);
                         }
-                        else if (keyl1 != null)
+                        else if (newKeyl != null)
                         {
-                            keyl1.SetBeAchieve(true, lights[i].lineRenderColor);
+                            newKeyl.SetBeAchieve(true, lights[i].lineRenderColor);
                         }
                     }
                     // If the ray hits nothing the old record is kept as is, with its line and

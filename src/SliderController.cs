@@ -29,9 +29,9 @@ public class SliderController : MonoBehaviour
     {
         // Maps the slider's distance from its left limit onto the angle span; at twice the joint
         // distance the result equals the full span, e.g. 90 degrees for limits 0 and 90.
-        float currDistance = Vector2.Distance(left, transform.position) * Mathf.Abs(maxRotateAngle - minRotateAngle) / (distanceJoin.distance * 2);
+        float currentAngle = Vector2.Distance(left, transform.position) * Mathf.Abs(maxRotateAngle - minRotateAngle) / (distanceJoin.distance * 2);
         // rotateTime is used as a fixed per-frame lerp fraction, so values near 1 snap and small
         // values ease in.
-        rotateObject.rotation = Quaternion.Lerp(rotateObject.rotation, Quaternion.Euler(new Vector3(0, 0, currDistance)), rotateTime);
+        rotateObject.rotation = Quaternion.Lerp(rotateObject.rotation, Quaternion.Euler(new Vector3(0, 0, currentAngle)), rotateTime);
     }
 }
